@@ -148,6 +148,8 @@ namespace DraneRa.SocketClient
                     return false;
                 }
 
+                //보낼 데이터 (전송 후 CallBack_SendMsg 에서 전송된 길이만큼 읽는다)
+                byteSendMsg = byteMsg;
                 Disp_Log(string.Format("[CLIENT] : byte data, Length = " + byteMsg.Length.ToString()));
                 //서버로 메지지 전송
                 sockClient.BeginSend(byteMsg,
