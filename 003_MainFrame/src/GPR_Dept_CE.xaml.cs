@@ -11,13 +11,9 @@ using System.Linq;
 
 
 
-using UsrControl;
 using Utillity;
 
 
-using atid.Module.RFID;
-using atid.Library.Barcode;
-using atid.Module.Barcode;
 
 
 namespace MainFrame

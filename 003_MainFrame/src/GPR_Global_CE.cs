@@ -4,17 +4,14 @@ using Utillity;
 using Microsoft.Win32;
 
 using atid.lib;
-using atid.lib.atx88;
 using atid.lib.reader;
-using atid.lib.transport;
-using atid.lib.module.barcode;
 using atid.lib.module.rfid.uhf;
 
 using System.Data.SQLite;
 using System.Net.NetworkInformation;
 using System.Management;
 using System.Net.Sockets;
-using U9.NET;
+using DraneRa.U9.NET;
 
 namespace MainFrame
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using atid.lib.module.barcode;
 using System.Xml.Serialization;
 using System.Windows.Threading;
 

@@ -14,7 +14,7 @@ namespace MainFrame
         /// </summary>
         private GPR_List_CE gpr_List_CE;
         private string strSellDivisioin;
-        private string strSellDate;
+        private string strSellDate = DateTime.Today.ToString("yyyyMMdd");
         private string strSellArea;
 
         /// <summary>
@@ -43,8 +43,8 @@ namespace MainFrame
             // handlers indexes the same list.
             cmbSellDivision.ItemsSource = gpr_List_CE.gpr_Mobile_CEDlg.listSellDivision; //매각구분
             cmbSellArea.ItemsSource = gpr_List_CE.gpr_Mobile_CEDlg.listSellArea; //처분사유
-            // This entry is display text only. strSellDate is assigned only in
-            // cldSellDate_SelectedDatesChanged.
+            // Shows today, the date strSellDate starts with. cldSellDate_SelectedDatesChanged
+            // replaces both.
             cmbSellDate.Items.Add(DateTime.Today.ToString("yyyy-MM-dd")); //매각일자
         }
 

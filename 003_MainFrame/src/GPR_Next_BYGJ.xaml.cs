@@ -9,7 +9,7 @@ namespace MainFrame
     public partial class GPR_Next_BYGJ : Window
     {
         private GPR_List_CE gpr_List_CE;
-        private string strDateBYGJ;
+        private string strDateBYGJ = DateTime.Today.ToString("yyyyMMdd");
         private string strStateCodeBYGJ;
         private Boolean iscmbdatebygjflag = false;
 
@@ -27,8 +27,8 @@ namespace MainFrame
             cmbStateBYGJ.ItemsSource = inputList_CE.gpr_Mobile_CEDlg.listProductState;
             txbBYGJCount.Text = inputList_CE.listSelectedItem.Count.ToString();
 
-            // This entry is display text only. strDateBYGJ is assigned only in
-            // Calendar_SelectedDatesChanged.
+            // Shows today, the date strDateBYGJ starts with. Calendar_SelectedDatesChanged
+            // replaces both.
             cmbDateBYGJ.Items.Add(
                 DateTime.Today.ToString("yyyy-MM-dd"));
         }

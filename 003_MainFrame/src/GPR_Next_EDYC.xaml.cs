@@ -15,7 +15,8 @@ namespace MainFrame
         GPR_List_CE gpr_List_CE;
 
         string strMajorDeptCode;
-        string strDate;
+        // 저장되는 날짜 (yyyyMMdd) : 오늘로 시작하고 달력에서 고르면 바뀐다
+        string strDate = DateTime.Today.ToString("yyyyMMdd");
         string strMoveCode;
         string strStateCode;
 
