@@ -41,6 +41,8 @@ namespace EnterpriseApplications.Tests
         {
             Assert.True(ixviza.EtherConnect(nPSNo, "127.0.0.1", reader.Port));
             Assert.True(ixviza.IsConnectedReader(nPSNo));
+            // 답이 오면 stand-in 이 이 연결을 등록한 뒤다 (TRG, IN 을 받을 수 있다)
+            Assert.Equal("STANDIN-1.0", ixviza.GetReaderVersion(nPSNo));
         }
 
         private void ReadTags(int nExpected)
@@ -56,7 +58,6 @@ namespace EnterpriseApplications.Tests
         public void EtherConnect_VersionAndSettings()
         {
             Connect();
-            Assert.Equal("STANDIN-1.0", ixviza.GetReaderVersion(nPSNo));
             Assert.NotEqual("", ixviza.GetLastTimeDataReceive(nPSNo));
 
             Assert.True(ixviza.SetRfPowerAttenuation(nPSNo, 12));
