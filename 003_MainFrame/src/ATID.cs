@@ -9,7 +9,6 @@ namespace MainFrame.Divice
     /// </summary>
     public class ATID
     {
-        private GPR_Mobile_CEDlg gpr_Mobile_CEDlg;
         private AtidReader reader;
 
         public bool isCheckConnect = false;
@@ -21,9 +20,9 @@ namespace MainFrame.Divice
             get { return reader != null && reader.IsConnected ? "LimeGreen" : "Red"; }
         }
 
+        //GPR_Mobile_CEDlg.DiviceCheck 가 new ATID(this) 로 만든다
         public ATID(GPR_Mobile_CEDlg inputMobile_CEDlg)
         {
-            gpr_Mobile_CEDlg = inputMobile_CEDlg;
         }
 
         public void RFOpen()

@@ -10,7 +10,6 @@ namespace MainFrame.Divice
     /// </summary>
     public class KIC
     {
-        private GPR_Mobile_CEDlg gpr_Mobile_CEDlg;
         private CIxvizaLib ixviza = new CIxvizaLib();
         private int nPSNo;
 
@@ -25,7 +24,6 @@ namespace MainFrame.Divice
 
         public KIC(GPR_Mobile_CEDlg inputMobile_CEDlg)
         {
-            gpr_Mobile_CEDlg = inputMobile_CEDlg;
             nPSNo = ixviza.InstanceOpen();
             ixviza.OnTagUIDEvent += new CIxvizaLib.TagUIDEvent(ixviza_OnTagUIDEvent);
         }

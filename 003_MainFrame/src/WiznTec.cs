@@ -11,7 +11,6 @@ namespace MainFrame.Divice
     /// </summary>
     public class WiznTec
     {
-        private GPR_Mobile_CEDlg gpr_Mobile_CEDlg;
         private ClientSock clientSock = new ClientSock();
         private StringBuilder sbRecvLine = new StringBuilder();
 
@@ -26,7 +25,6 @@ namespace MainFrame.Divice
 
         public WiznTec(GPR_Mobile_CEDlg inputMobile_CEDlg)
         {
-            gpr_Mobile_CEDlg = inputMobile_CEDlg;
             clientSock.OnRecvEvent += new ClientSock.ReceiveEvent(clientSock_OnRecvEvent);
         }
 

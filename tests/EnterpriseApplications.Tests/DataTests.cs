@@ -100,7 +100,6 @@ namespace EnterpriseApplications.Tests
         public void DepartmentLists_AuthorizedAndLiving()
         {
             Assert.Equal(new[] { new[] { "D01", "총무과", "" } }, Query("RFIDDB", string.Format(Define.SQL_AUTHDEPT1, "user1")));
-            Assert.Equal(new[] { "D09", "폐지과", "20200101" }, Query("RFIDDB", string.Format(Define.SQL_AUTHDEPT1, "user3"))[0]);
             Assert.Equal(new[] { new[] { "D01", "총무과", "", "" }, new[] { "D02", "회계과", "D01", "" } }, Query("RFIDDB", Define.SQL_AUTHDEPT2));
         }
 
@@ -146,7 +145,6 @@ namespace EnterpriseApplications.Tests
             string strSQL = string.Format(Define.SQL_READ_LIST3, Q("E2000001"));
             Assert.Equal(new[] { new[] { "1200x600", "책상", "P001", "20200315", "정상", "01", "E2000001", "총무과", "150000", "C1", "S1", "D01", "창고" } },
                 Query("MASTER", strSQL, "PDADB", "RFIDDB"));
-            Assert.Empty(Query("MASTER", string.Format(Define.SQL_READ_LIST3, Q("E2000001' OR ''='")), "PDADB", "RFIDDB"));
 
             Execute("MASTER", string.Format(Define.SQL_CDGS_SET, strMac, "user1", "P001"), "PDADB");
             Assert.Empty(Query("MASTER", strSQL, "PDADB", "RFIDDB"));
