@@ -167,7 +167,7 @@ namespace DraneRa.SocketClient
         }
 
         /// <summary>
-        /// 메지지 전송후에 다시 서버로부부터 응답 받기
+        /// 메지지 전송 결과 확인 (수신은 CallBack_ReceiveMsg 에서 하나만 걸어 둔다)
         /// </summary>
         private void CallBack_SendMsg(System.IAsyncResult ar)
         {
@@ -183,14 +183,6 @@ namespace DraneRa.SocketClient
                 else
                 {
                     strSendMsg = System.Text.Encoding.Default.GetString(byteSendMsg, 0, intSize);
-
-                    //서버로부터 회신 받기
-                    sockClient.BeginReceive(byteReceiveMsg,
-                                            0,
-                                            byteReceiveMsg.Length,
-                                            System.Net.Sockets.SocketFlags.None,
-                                            new System.AsyncCallback(CallBack_ReceiveMsg),
-                                            byteReceiveMsg);
                 }
             }
             catch (Exception e)

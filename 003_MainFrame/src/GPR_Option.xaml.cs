@@ -54,6 +54,8 @@ namespace MainFrame
             this.cmbOption1.SelectedIndex = gpr_List_MPJS.mpjsoption1;
             this.cmbOption2.SelectedIndex = gpr_List_MPJS.mpjsoption2;
             this.cmbOption3.SelectedIndex = gpr_List_MPJS.mpjsoption3;
+
+            this.chbOtherDept.IsChecked = gpr_List_MPJS.isOtherDeptCheck;
         }
 
         // 선수입
@@ -63,11 +65,11 @@ namespace MainFrame
             isCheckListSSJS = true;
             gpr_List_SSJS = inputList_SSJS;
 
-            // This mode does not load isOtherDeptCheck, so the checkbox opens unchecked and saving
-            // stores false unless it is ticked again.
             this.cmbOption1.SelectedIndex = gpr_List_SSJS.ssjsoption1;
             this.cmbOption2.SelectedIndex = gpr_List_SSJS.ssjsoption2;
             this.cmbOption3.SelectedIndex = gpr_List_SSJS.ssjsoption3;
+
+            this.chbOtherDept.IsChecked = gpr_List_SSJS.isOtherDeptCheck;
 
         }
 
@@ -104,7 +106,7 @@ namespace MainFrame
                 // Convert.ToInt32 throw.
                 while ((line = sr.ReadLine()) != null)
                 {
-                    cmbDevice.SelectedIndex = Convert.ToInt32(line);
+                    cmbDevice.SelectedIndex = Convert.ToInt32(line) - 1;
                 }
 
                 sr.Close();
@@ -297,10 +299,10 @@ namespace MainFrame
         {
             if(isCheckDevice)
             {
-                // The stored value is the zero-based index, so the entry "1" is saved as "0". With
-                // nothing selected, "-1" is saved, which reloads as no selection.
-                System.IO.File.WriteAllText(Define.startupPath_App + "DeviceNumber", cmbDevice.SelectedIndex.ToString());
-                Define.deviceNum = cmbDevice.SelectedIndex.ToString();
+                // The stored value is the entry's number (1 ATID, 2 WiznTec, 3 KIC). With nothing
+                // selected, "0" is saved, which reloads as no selection.
+                System.IO.File.WriteAllText(Define.startupPath_App + "DeviceNumber", (cmbDevice.SelectedIndex + 1).ToString());
+                Define.deviceNum = (cmbDevice.SelectedIndex + 1).ToString();
                 this.Close();
             }
             else if (isCheckListCE)

@@ -22,6 +22,7 @@ namespace EnterpriseApplications.Tests
             listener.Start();
             clientSock.OnRecvEvent += delegate (byte[] btData, int nSize)
             {
+                Thread.Sleep(1); // a reader's handler parses lines before it returns
                 lock (listRecv)
                     for (int i = 0; i < nSize; i++)
                         listRecv.Add(btData[i]);
@@ -95,19 +96,24 @@ namespace EnterpriseApplications.Tests
         [Fact]
         public void ManyLinesAfterManySends_ArriveWholeAndInOrder()
         {
+            // Free pool threads let receive callbacks run side by side, as on a device with more cores.
+            ThreadPool.SetMinThreads(8, 8);
             Connect();
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < 300; i++)
             {
                 clientSock.SendMsgToServer("GET Q\r\n");
                 ServerRead(7);
             }
 
             StringBuilder sbSent = new StringBuilder();
-            for (int i = 0; i < 3000; i++)
+            for (int i = 0; i < 30000; i++)
             {
-                string strLine = "TAG E2000000" + i.ToString("D4") + " 1\r\n";
+                string strLine = "TAG E200000" + i.ToString("D5") + " 1\r\n";
                 sbSent.Append(strLine);
-                server.Write(Encoding.ASCII.GetBytes(strLine));
+                server.Write(Encoding.ASCII.GetBytes(strLine, 0, 10));
+                server.Write(Encoding.ASCII.GetBytes(strLine, 10, strLine.Length - 10));
+                if (i % 100 == 0)
+                    Thread.Sleep(1);
             }
 
             Assert.Equal(sbSent.ToString(), WaitReceived(sbSent.Length));
