@@ -242,8 +242,8 @@ namespace MainFrame
             }
             conn.Close();
 
-            lstProduct.ItemsSource = null;
-            lstProduct.ItemsSource = txbItem.Text == "" ? listTagRead : ListFindItem;
+            // 물품명 검색 중이면 검색 목록도 다시 만든다
+            txbItem_TextChanged(null, null);
             txbGunsuCount.Text = listTagRead.Count.ToString();
         }
 

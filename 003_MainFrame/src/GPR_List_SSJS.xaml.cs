@@ -139,11 +139,9 @@ namespace MainFrame
                 GPR_Login.TagReadInfo info = listProductInfoSSJS.FirstOrDefault(w => w.tagid == strTagID);
                 if (info != null)
                 {
-                    if (info.ischecked == false)
-                    {
-                        info.ischecked = true;
+                    info.ischecked = true;
+                    if (listExcelSave.Contains(info) == false)
                         listExcelSave.Add(info);
-                    }
                 }
                 else if (isOtherDeptCheck)
                 {
