@@ -101,7 +101,7 @@ namespace DraneRa.talleTor
         /// </summary>
         private void Disp_Log(String strLog)
         {
-            OnMsgEvent(strLog);
+            OnMsgEvent?.Invoke(strLog);
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace DraneRa.talleTor
 
                 debugDisp("<- ", btRead);
 
-                OnRecvEvent(nRecvSize, btRead);
+                OnRecvEvent?.Invoke(nRecvSize, btRead);
             }
             catch (Exception ex)
             {
@@ -166,7 +166,7 @@ namespace DraneRa.talleTor
         {
             if (e.EventType == SerialPinChange.CtsChanged)
             {
-                OnTriggerEvent(port.CtsHolding);
+                OnTriggerEvent?.Invoke(port.CtsHolding);
             }
         }
         /// <summary>

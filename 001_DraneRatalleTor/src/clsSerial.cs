@@ -4,7 +4,7 @@ namespace DraneRa.talleTor
 {
     public class clsSerial
     {
-        static System.IO.Ports.SerialPort serialPort_PLC;
+        System.IO.Ports.SerialPort serialPort_PLC;
 
         public clsSerial()
         {
@@ -21,14 +21,14 @@ namespace DraneRa.talleTor
         {
             bool flag = false;
 
-            serialPort_PLC.PortName = sPort;
-            serialPort_PLC.BaudRate = iBaud;
-            serialPort_PLC.DataBits = 8;
-            serialPort_PLC.Parity = System.IO.Ports.Parity.None;
-            serialPort_PLC.StopBits = System.IO.Ports.StopBits.One;
-
             try
             {
+                serialPort_PLC.PortName = sPort;
+                serialPort_PLC.BaudRate = iBaud;
+                serialPort_PLC.DataBits = 8;
+                serialPort_PLC.Parity = System.IO.Ports.Parity.None;
+                serialPort_PLC.StopBits = System.IO.Ports.StopBits.One;
+
                 serialPort_PLC.Open();
                 flag = true;
             }
@@ -82,13 +82,18 @@ namespace DraneRa.talleTor
                     System.Buffer.BlockCopy(bRcvBuff, 0, bCpyBuff, iRcvBuffSize, iCpyBuffSize);
                     iRcvBuffSize += iCpyBuffSize; // 다음 수신 시 오프셋 위치 보장
                 }
-                catch
+                catch (TimeoutException)
                 {
                     iTimeAcc += serialPort_PLC.ReadTimeout; // 타임 아웃 시간 누적
                     // 타임 아웃 초과 시 Return
                     if (iTime > 0 && iTimeAcc > iTime)
                     { break; }
 
+                }
+                catch
+                {
+                    // 포트가 닫혔거나 끊긴 경우 : 받은 만큼 Return
+                    break;
                 }
             }
 

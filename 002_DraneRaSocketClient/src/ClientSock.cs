@@ -101,6 +101,11 @@ namespace DraneRa.SocketClient
             catch (Exception e)
             {
                 Disp_Log(string.Format("[SYSTEM] Connect Error : {0}", e.Message));
+                if (sockClient != null)
+                {
+                    sockClient.Close();
+                    sockClient = null;
+                }
                 bConnectServer = false;
                 return false;
             }

@@ -194,6 +194,6 @@ namespace MainFrame
         public static string SQL_NBJS_LIST1_PURC = "SELECT TAG_ID  FROM MASTER WHERE TAG_ID = '{0}' and PURC_SNO like '{1}' ";
         // 구매번호 : 관리부서 + 구매번호                                  < 2-1-2
         public static string SQL_NBJS_LIST2_PURC = "SELECT S.ATCL_SIZ_NM, I.ATCL_CAT_NM, M.PURC_SNO, M.PURC_YMD, C.CODE_CTN, M.TAG_PROC, M.TAG_ID, D.DEPT_NM, M.CHG_AMT, M.ATCL_CAT_NO, M.ATCL_SIZ_NO, M.DEPT_CODE, M.DEPO_PLC FROM MASTER M JOIN DEPT D ON (M.DEPT_CODE = D.DEPT_CODE) JOIN COMMON C ON (M.TAG_PROC = C.CODE) JOIN ITEM I ON(M.ATCL_CAT_NO = I.ATCL_CAT_NO) JOIN SPEC S ON( M.ATCL_CAT_NO = S.ATCL_CAT_NO AND M.ATCL_SIZ_NO = S.ATCL_SIZ_NO ) WHERE C.CODE_ID = 'SLF006' AND M.DEPT_CODE = '{0}' and m.PURC_SNO like '{1}'";
-        public static string SQL_NBJS_LIST2_COUNT_PURC = "SELECT count(*) FROM MASTER WHERE DEPT_CODE = %s and TAG_PROC in (select CODE from common where CODE_ID = 'SLF006') and ATCL_CAT_NO in (select ATCL_CAT_NO from ITEM) and ATCL_CAT_NO in (select ATCL_CAT_NO from SPEC) and PURC_SNO like '%s'";
+        public static string SQL_NBJS_LIST2_COUNT_PURC = "SELECT count(*) FROM MASTER WHERE DEPT_CODE = %s and TAG_PROC in (select CODE from common where CODE_ID = 'SLF006') and ATCL_CAT_NO in (select ATCL_CAT_NO from ITEM) and ATCL_SIZ_NO in (select ATCL_SIZ_NO from SPEC) and PURC_SNO like '%s'";
     }
 }

@@ -269,7 +269,7 @@ namespace MainFrame
         /// <summary>
         /// Department slot unquoted, then a quoted LIKE pattern. COUNT(*) always returns one row.
         /// </summary>
-        private string SQL_NBJS_LIST2_COUNT_PURC = @"SELECT count(*) FROM MASTER WHERE DEPT_CODE = %s and TAG_PROC in (select CODE from common where CODE_ID = 'SLF006') and ATCL_CAT_NO in (select ATCL_CAT_NO from ITEM) and ATCL_CAT_NO in (select ATCL_CAT_NO from SPEC) and PURC_SNO like '%s'";
+        private string SQL_NBJS_LIST2_COUNT_PURC = @"SELECT count(*) FROM MASTER WHERE DEPT_CODE = %s and TAG_PROC in (select CODE from common where CODE_ID = 'SLF006') and ATCL_CAT_NO in (select ATCL_CAT_NO from ITEM) and ATCL_SIZ_NO in (select ATCL_SIZ_NO from SPEC) and PURC_SNO like '%s'";
 
         public GPR_Global_CE()
         {

@@ -689,6 +689,8 @@ namespace MainFrame
                     deptInfo.deptdelymd = dept2_result.GetString(3);
                     listTotalDeptInfo.Add(deptInfo);
                 }
+                dept2_result.Close();
+                dept2_result.Dispose();
 
                 // The user's authorized top departments are read only after the full department
                 // table is in listTotalDeptInfo, because DeptAuthority searches that list.

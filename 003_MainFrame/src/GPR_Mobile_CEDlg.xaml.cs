@@ -623,7 +623,10 @@ namespace MainFrame
                     resCount = resCount.Insert(13, ":");
                     resCount = resCount.Insert(16, ":");
                 }
+                sqldr.Close();
+                sqldr.Dispose();
             }
+            sanchk.Close();
 
             return resCount;
         }

@@ -48,8 +48,8 @@ namespace DraneRa.U9Lib
                 ipAddress.Octet4 = addressBytes[3];
                 string str = "123456789";
                 ICMPEchoReply replyBuffer = new ICMPEchoReply();
-                uint num2 = IcmpSendEcho(icmpHandle, ipAddress, str, 10, 0, ref replyBuffer, 0x20, 0x3e8);
-                if ((num2 != 0) && (replyBuffer.Status != 0x2af2))
+                uint num2 = IcmpSendEcho(icmpHandle, ipAddress, str, 10, 0, ref replyBuffer, (uint)Marshal.SizeOf(typeof(ICMPEchoReply)), 0x3e8);
+                if ((num2 != 0) && (replyBuffer.Status == 0))
                 {
                     flag = true;
                 }
@@ -88,6 +88,9 @@ namespace DraneRa.U9Lib
             public ushort Reserved;
             public IntPtr Data;
             public PingUtil.IPOptionInfo Options;
+            // 응답 버퍼 여유 : 돌려받는 요청 데이터(10) + ICMP 오류 메시지(8)
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 18)]
+            public byte[] ReplyData;
         }
 
         [StructLayout(LayoutKind.Sequential)]

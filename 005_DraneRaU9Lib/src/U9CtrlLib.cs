@@ -63,8 +63,6 @@ namespace DraneRa.U9Lib
         public void init()
         {
             rs232Comm = new Rs232Comm();
-            //Rs232Comm 은 OnMsgEvent 를 구독자 확인 없이 부른다
-            rs232Comm.OnMsgEvent += delegate (string strLog) { };
             rs232Comm.OnRecvEvent += delegate (int nSize, byte[] btData) { ReceiveData(btData, nSize); };
             rs232Comm.OnTriggerEvent += delegate (bool TriggerStatus) { SetTrigger(TriggerStatus); };
 

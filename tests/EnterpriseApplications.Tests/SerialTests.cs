@@ -16,7 +16,7 @@ namespace EnterpriseApplications.Tests
             {
                 Rs232Comm rs232Comm = new Rs232Comm();
                 List<byte> listRecv = new List<byte>();
-                rs232Comm.OnMsgEvent += delegate (string strLog) { };
+                // 메시지 이벤트 구독 없이도 보내고 받는다
                 rs232Comm.OnRecvEvent += delegate (int nSize, byte[] btData) { lock (listRecv) listRecv.AddRange(btData); };
                 rs232Comm.SerialOpen(socat.PortA, 115200, Parity.None, 8, StopBits.One);
                 Assert.True(rs232Comm.IsOpen());
