@@ -19,9 +19,9 @@ namespace DraneRa.U9Lib
             string hostName = Dns.GetHostName();
             IPHostEntry hostEntry = Dns.GetHostEntry(hostName);
             string address = "";
-            foreach (IPAddress address2 in hostEntry.AddressList)
+            foreach (IPAddress hostAddress in hostEntry.AddressList)
             {
-                address = address2.ToString();
+                address = hostAddress.ToString();
                 if (checkIPAddress(address) && !address.StartsWith("169"))
                 {
                     return address;
@@ -46,10 +46,10 @@ namespace DraneRa.U9Lib
                 ipAddress.Octet2 = addressBytes[1];
                 ipAddress.Octet3 = addressBytes[2];
                 ipAddress.Octet4 = addressBytes[3];
-                string str = "123456789";
+                string requestData = "123456789";
                 ICMPEchoReply replyBuffer = new ICMPEchoReply();
-                uint num2 = IcmpSendEcho(icmpHandle, ipAddress, str, 10, 0, ref replyBuffer, (uint)Marshal.SizeOf(typeof(ICMPEchoReply)), 0x3e8);
-                if ((num2 != 0) && (replyBuffer.Status == 0))
+                uint replyCount = IcmpSendEcho(icmpHandle, ipAddress, requestData, 10, 0, ref replyBuffer, (uint)Marshal.SizeOf(typeof(ICMPEchoReply)), 1000);
+                if ((replyCount != 0) && (replyBuffer.Status == 0))
                 {
                     flag = true;
                 }
