@@ -92,16 +92,12 @@ namespace MainFrame
         {
             DateTime selectedTime = (sender as Calendar).SelectedDate.Value;
 
-            do
-            {
-                strSellDate = selectedTime.ToString("yyyyMMdd");
+            strSellDate = selectedTime.ToString("yyyyMMdd");
 
-                cmbSellDate.Items.Clear();
+            cmbSellDate.Items.Clear();
 
-                cmbSellDate.Items.Add(selectedTime.ToString("yyyy-MM-dd"));
-                cmbSellDate.SelectedIndex = 0;
-            }
-            while (false);
+            cmbSellDate.Items.Add(selectedTime.ToString("yyyy-MM-dd"));
+            cmbSellDate.SelectedIndex = 0;
 
             // Clears the flag so the next press on the combo opens the calendar again.
             iscmbselldateflag = false;

@@ -48,18 +48,14 @@ namespace MainFrame
         {
             DateTime selectedTime = (sender as Calendar).SelectedDate.Value;
 
-            do
-            {
-                // The saved form is eight digits with no separators. The combo shows the dashed
-                // form as its single entry.
-                strDateBYGJ = selectedTime.ToString("yyyyMMdd");
+            // The saved form is eight digits with no separators. The combo shows the dashed
+            // form as its single entry.
+            strDateBYGJ = selectedTime.ToString("yyyyMMdd");
 
-                cmbDateBYGJ.Items.Clear();
+            cmbDateBYGJ.Items.Clear();
 
-                cmbDateBYGJ.Items.Add(selectedTime.ToString("yyyy-MM-dd"));
-                cmbDateBYGJ.SelectedIndex = 0;
-            }
-            while (false);
+            cmbDateBYGJ.Items.Add(selectedTime.ToString("yyyy-MM-dd"));
+            cmbDateBYGJ.SelectedIndex = 0;
 
             iscmbdatebygjflag = false;
             cldDateBYGJ.Visibility = Visibility.Hidden;
